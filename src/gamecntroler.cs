@@ -727,7 +727,7 @@ public void ScaleChangetoZero()
 /// </summary>
 public void resume_game()
 {
-        Telmevel_Ads._instance.ShowIntersialAD_admob();
+        Telmevel_Ads.instance.ShowIntersialAD_admob();
         Time.timeScale = 1;
 
     gameoverchk = true;
