@@ -409,8 +409,8 @@ public class TileWorldObjectScatterer : MonoBehaviour {
                 int index = 0;
                 GameObject _container = null;
                 // Progress per cluster iteration. For example, a 3x3 grid of clusters with 2
-                // objects gives 100/9/2, about 5.56 per step.
-                float _progressStep = 100/(Mathf.Ceil(creator.width/_clusterSize)*Mathf.Ceil(creator.height/_clusterSize))/objects.Count;
+                // objects on 1 layer gives 100/9/2/1, about 5.56 per step.
+                float _progressStep = 100/(Mathf.Ceil(creator.width/_clusterSize)*Mathf.Ceil(creator.height/_clusterSize))/objects.Count/creator.layerCount;
                 // One iteration per cluster. For example, width 20 with clusterSize 8 gives
                 // ceil(2.5) = 3 clusters per row.
                 for (int k = 0; k < Mathf.Ceil(creator.width/_clusterSize)*Mathf.Ceil(creator.height/_clusterSize); k++)

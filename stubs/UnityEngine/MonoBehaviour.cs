@@ -26,6 +26,7 @@ public class MonoBehaviour : Component {
     /// <summary>Calls the method after that many seconds of scaled time.</summary>
     public void Invoke(string methodName, float time) => invokes.Add((methodName, Time.time + time));
 
+    internal bool runsCoroutines => coroutines.Count > 0;
     internal bool live => !destroyed && gameObject.activeInHierarchy;
     internal void Wake() {
         awake = true;
@@ -109,6 +110,9 @@ public static class Engine {
     public static string requestedScene;
     public static int vibrations;
 
+    /// <summary>True while a coroutine that the script started has not ended.</summary>
+    public static bool RunsCoroutines(MonoBehaviour script) => script.runsCoroutines;
+
     internal static int Stamp(bool endPhase) => frameCount * 2 + (endPhase ? 1 : 0);
 
     /// <summary>One frame in Unity's order: time, Awake/Start, FixedUpdate (not while time is
@@ -143,7 +147,7 @@ public static class Engine {
         try { call(); }
         catch (Exception e) {
             Exception cause = e is TargetInvocationException && e.InnerException != null ? e.InnerException : e;
-            Console.Error.WriteLine(cause.GetType().Name + ": " + cause.Message + "\n" + cause.StackTrace);
+            Console.Error.WriteLine(cause.GetType().Name + ": " + cause.Message + "\n" + cause.StackTrace?.Split('\n')[0]);
         }
     }
 }
