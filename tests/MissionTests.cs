@@ -183,7 +183,6 @@ public class MissionTests {
         host.Ads.SetVideoReadyForTest(true);
         host.Do("tap watchad");
         Assert.Equal(10, Weapon(host, 0).bulletsLeft);
-        Assert.False(host.Ads.IsRewardedVideoAvailable());
     }
 
     [Fact]

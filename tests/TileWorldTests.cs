@@ -108,6 +108,13 @@ public class TileWorldTests {
         Assert.All(rocks, r => Assert.Equal(8, TileWorldNeighbourCounter.CountInnerTerrainBlocks(map, Cell(r).x, Cell(r).y, 1, true)));
         Assert.All(rocks, r => Assert.Equal(1, r.transform.position.y, 3));
         Assert.DoesNotContain(rocks, r => above[Cell(r).x, Cell(r).y]);
+        world.Scatterer.PlaceRandomObjects(false, false, false);
+        float highest = 0;
+        while (Engine.RunsCoroutines(world.Scatterer)) {
+            highest = System.Math.Max(highest, world.Scatterer.progress);
+            Engine.Frame(0.02f);
+        }
+        Assert.InRange(highest, 90, 100.01f);
     }
 
     [Fact]
