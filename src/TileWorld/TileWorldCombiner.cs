@@ -11,25 +11,16 @@ public static class TileWorldCombiner {
     /// </summary>
     public static void CombineMesh(GameObject _cluster, bool _addCollider){
         Dictionary<Material, List<CombineInstance>> _byMaterial = new Dictionary<Material, List<CombineInstance>>();
-        List<GameObject> _originals = new List<GameObject>();
-        for(int i = 0; i < _cluster.transform.childCount; i++){
-            GameObject _child = _cluster.transform.GetChild(i).gameObject;
-            MeshFilter _filter = _child.GetComponent<MeshFilter>();
-            if(_filter == null){
-                continue;
-            }
-            Material _material = _child.GetComponent<MeshRenderer>().sharedMaterial;
+        List<MeshFilter> _originals = MeshChildren(_cluster);
+        foreach(MeshFilter _original in _originals){
+            Material _material = _original.GetComponent<MeshRenderer>().sharedMaterial;
             if(!_byMaterial.ContainsKey(_material)){
                 _byMaterial[_material] = new List<CombineInstance>();
             }
-            CombineInstance _instance = new CombineInstance();
-            _instance.mesh = _filter.sharedMesh;
-            _instance.transform = _cluster.transform.worldToLocalMatrix * _child.transform.localToWorldMatrix;
-            _byMaterial[_material].Add(_instance);
-            _originals.Add(_child);
+            _byMaterial[_material].Add(InClusterSpace(_cluster, _original));
         }
-        foreach(GameObject _original in _originals){
-            Object.DestroyImmediate(_original);
+        foreach(MeshFilter _original in _originals){
+            Object.DestroyImmediate(_original.gameObject);
         }
         foreach(KeyValuePair<Material, List<CombineInstance>> _group in _byMaterial){
             Mesh _mesh = new Mesh();
@@ -53,22 +44,13 @@ public static class TileWorldCombiner {
     public static void CombineMulitMaterialMesh(GameObject _cluster, bool _addCollider){
         List<CombineInstance> _instances = new List<CombineInstance>();
         List<Material> _materials = new List<Material>();
-        List<GameObject> _parts = new List<GameObject>();
-        for(int i = 0; i < _cluster.transform.childCount; i++){
-            GameObject _child = _cluster.transform.GetChild(i).gameObject;
-            MeshFilter _filter = _child.GetComponent<MeshFilter>();
-            if(_filter == null){
-                continue;
-            }
-            CombineInstance _instance = new CombineInstance();
-            _instance.mesh = _filter.sharedMesh;
-            _instance.transform = _cluster.transform.worldToLocalMatrix * _child.transform.localToWorldMatrix;
-            _instances.Add(_instance);
-            _materials.Add(_child.GetComponent<MeshRenderer>().sharedMaterial);
-            _parts.Add(_child);
-        }
-        if(_instances.Count == 0){
+        List<MeshFilter> _parts = MeshChildren(_cluster);
+        if(_parts.Count == 0){
             return;
+        }
+        foreach(MeshFilter _part in _parts){
+            _instances.Add(InClusterSpace(_cluster, _part));
+            _materials.Add(_part.GetComponent<MeshRenderer>().sharedMaterial);
         }
         Mesh _mesh = new Mesh();
         _mesh.name = _cluster.name;
@@ -78,9 +60,31 @@ public static class TileWorldCombiner {
         if(_addCollider){
             _cluster.AddComponent<MeshCollider>().sharedMesh = _mesh;
         }
-        foreach(GameObject _part in _parts){
-            Object.DestroyImmediate(_part);
+        foreach(MeshFilter _part in _parts){
+            Object.DestroyImmediate(_part.gameObject);
         }
+    }
+    /// <summary>
+    /// The mesh filters of the cluster's direct children.
+    /// </summary>
+    private static List<MeshFilter> MeshChildren(GameObject _cluster){
+        List<MeshFilter> _filters = new List<MeshFilter>();
+        for(int i = 0; i < _cluster.transform.childCount; i++){
+            MeshFilter _filter = _cluster.transform.GetChild(i).GetComponent<MeshFilter>();
+            if(_filter != null){
+                _filters.Add(_filter);
+            }
+        }
+        return _filters;
+    }
+    /// <summary>
+    /// The filter's mesh with the matrix that moves it into the cluster's space.
+    /// </summary>
+    private static CombineInstance InClusterSpace(GameObject _cluster, MeshFilter _filter){
+        CombineInstance _instance = new CombineInstance();
+        _instance.mesh = _filter.sharedMesh;
+        _instance.transform = _cluster.transform.worldToLocalMatrix * _filter.transform.localToWorldMatrix;
+        return _instance;
     }
 }
 }
