@@ -105,7 +105,7 @@ public static class Engine {
     internal static readonly List<GameObject> objects = new List<GameObject>();
     internal static readonly List<GameObject> pendingDestroys = new List<GameObject>();
     internal static bool endOfFrame;
-    public static int frameCount { get; private set; }
+    static int frameCount;
     /// <summary>The scene last asked for through Application.LoadLevel or SceneManager.LoadScene.</summary>
     public static string requestedScene;
     public static int vibrations;

@@ -56,8 +56,7 @@ public sealed class TooltipAttribute : Attribute {
 
 /// <summary>No network here: the request finishes on the next frame with 0 bytes.</summary>
 public sealed class WWW {
-    public readonly string url;
-    public WWW(string url) { this.url = url; }
+    public WWW(string url) { }
     public bool isDone => true;
     public int bytesDownloaded => 0;
 }
