@@ -17,7 +17,7 @@ public class barrelgameover : MonoBehaviour
         Debug.Log ("not enter enrer");
         gamveoverchkis = GameObject.Find("gamecontroller").GetComponent<gamecntroler>().gameoverchk;
         Debug.Log ("not enter enrer1");
-        if(c.gameObject.tag == "gameover" || c.gameObject.tag == "barrelcol" || c.gameObject.tag == "gameendbarier" || c.gameObject.tag == "watercolsionis" && gamveoverchkis)
+        if((c.gameObject.tag == "gameover" || c.gameObject.tag == "barrelcol" || c.gameObject.tag == "gameendbarier" || c.gameObject.tag == "watercolsionis") && gamveoverchkis)
         {
             
             Debug.Log ("not enter enrer2");

@@ -14,7 +14,7 @@ public class collisiondetectionscript : MonoBehaviour
 
     void OnCollisionEnter(Collision c) {
         gamveoverchkis = GameObject.Find("gamecontroller").GetComponent<gamecntroler>().gameoverchk;
-         if(c.gameObject.tag == "gameover" || c.gameObject.tag == "ground" || c.gameObject.tag == "Enemy" || c.gameObject.tag == "TrafficCar" && gamveoverchkis)
+         if((c.gameObject.tag == "gameover" || c.gameObject.tag == "ground" || c.gameObject.tag == "Enemy" || c.gameObject.tag == "TrafficCar") && gamveoverchkis)
         {
            Handheld.Vibrate ();
                StartCoroutine ("gameovedely", 0.5f);

@@ -12,7 +12,7 @@ public class collisionscript : MonoBehaviour
         // GameObject.Find returns null when no object has that name, and the GetComponent call
         // then throws.
         Tscale = GameObject.Find("triggringpoint").GetComponent<triggringcollision>().timescale;
-        if(c.gameObject.tag == "World" || c.gameObject.tag == "gameover" && gamveoverchkis && Tscale)
+        if((c.gameObject.tag == "World" || c.gameObject.tag == "gameover") && gamveoverchkis && Tscale)
         {
            Handheld.Vibrate ();
                StartCoroutine ("gameovedely", 0.5f);

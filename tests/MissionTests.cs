@@ -236,6 +236,18 @@ public class MissionTests {
     }
 
     [Fact]
+    public void GameOverTriggersDoNothingWhileThePauseDialogIsUp() {
+        foreach (string line in new[] { "touch gameendbarier", "hit ground", "touch World" }) {
+            MissionHost host = Started(16);
+            host.Do("tap btnpause");
+            host.Do(line);
+            host.Wait(0.6f);
+            Assert.False(host.Game.gameoverdialog.activeSelf || host.Player.GetComponent<Rigidbody>().isKinematic);
+            Assert.Equal(0, Engine.vibrations);
+        }
+    }
+
+    [Fact]
     public void EnemiesChaseAndTurnTowardThePlayer() {
         MissionHost host = Started(11);
         host.Do("move -30 1 -30");
