@@ -92,6 +92,15 @@ public class TileWorldTests {
         Assert.Equal(blockInside.OrderBy(c => c), rocks.Distinct().OrderBy(c => c));
         Assert.True(rocks.Count > blockInside.Count);
         Assert.Equal(openGround.OrderBy(c => c), trees.OrderBy(c => c));
+        TileWorldHost grove = World();
+        grove.Scatterer.weights = new List<float> { 0, 1 };
+        grove.Scatterer.spawnChilds[1] = true;
+        grove.Scatterer.childCount[1] = 2;
+        grove.Scatterer.spawnRadius[1] = 1;
+        grove.Do("scatter-editor");
+        List<(int, int)> grown = grove.Scatterer.clusters.SelectMany(Children).Select(Cell).ToList();
+        Assert.True(grown.Count > openGround.Count);
+        Assert.Equal(openGround.OrderBy(c => c), grown.Distinct().OrderBy(c => c));
     }
 
     [Fact]

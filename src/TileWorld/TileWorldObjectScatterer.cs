@@ -618,7 +618,8 @@ public class TileWorldObjectScatterer : MonoBehaviour {
     }
     /// <summary>
     /// Scatters up to childCount copies of the same prefab around a placed object. Copies that land
-    /// off the map or on a cell without 8 solid neighbours are destroyed.
+    /// off the map or on a cell that the parent's rule would not allow (8 solid neighbours on blocks;
+    /// no block around or under it on open ground) are destroyed.
     /// </summary>
     private void SpawnChilds(int _x, int _y, Vector3 _pos, int _index, int _layer, bool _invert, GameObject _container){
         if(spawnChilds[_index]){
@@ -649,7 +650,7 @@ public class TileWorldObjectScatterer : MonoBehaviour {
             float h = Mathf.Ceil(c.transform.position.z - this.transform.position.z - 1)/creator.globalScale;
             if(w < creator.width && h < creator.height && w >=0 && h >=0){
                 int _innerBlockCounts = TileWorldNeighbourCounter.CountInnerTerrainBlocks(creator.worldMap[_layer].map, (int)w, (int)h, 1, creator.invert);
-                if(_innerBlockCounts < 8){
+                if(_invert ? _innerBlockCounts < 8 : _innerBlockCounts > 0 || creator.worldMap[_layer].map[(int)w,(int)h] == creator.invert){
                     DestroyImmediate(c.gameObject);
                 }else{
                     c.transform.parent = _container.transform;
