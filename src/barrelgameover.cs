@@ -9,15 +9,15 @@ using UnityEngine;
 /// </summary>
 public class barrelgameover : MonoBehaviour
 {
-    private bool gamveoverchkis;
+    private bool gameoverchk;
 
 
     void OnTriggerEnter(Collider c) {
         
         Debug.Log ("not enter enrer");
-        gamveoverchkis = GameObject.Find("gamecontroller").GetComponent<gamecntroler>().gameoverchk;
+        gameoverchk = GameObject.Find("gamecontroller").GetComponent<gamecntroler>().gameoverchk;
         Debug.Log ("not enter enrer1");
-        if((c.gameObject.tag == "gameover" || c.gameObject.tag == "barrelcol" || c.gameObject.tag == "gameendbarier" || c.gameObject.tag == "watercolsionis") && gamveoverchkis)
+        if((c.gameObject.tag == "gameover" || c.gameObject.tag == "barrelcol" || c.gameObject.tag == "gameendbarier" || c.gameObject.tag == "watercolsionis") && gameoverchk)
         {
             
             Debug.Log ("not enter enrer2");

@@ -9,12 +9,12 @@ using UnityEngine;
 /// </summary>
 public class collisiondetectionscript : MonoBehaviour
 {
-    private bool gamveoverchkis,Tscale;
+    private bool gameoverchk,Tscale;
 
 
     void OnCollisionEnter(Collision c) {
-        gamveoverchkis = GameObject.Find("gamecontroller").GetComponent<gamecntroler>().gameoverchk;
-         if((c.gameObject.tag == "gameover" || c.gameObject.tag == "ground" || c.gameObject.tag == "Enemy" || c.gameObject.tag == "TrafficCar") && gamveoverchkis)
+        gameoverchk = GameObject.Find("gamecontroller").GetComponent<gamecntroler>().gameoverchk;
+         if((c.gameObject.tag == "gameover" || c.gameObject.tag == "ground" || c.gameObject.tag == "Enemy" || c.gameObject.tag == "TrafficCar") && gameoverchk)
         {
            Handheld.Vibrate ();
                StartCoroutine ("gameovedely", 0.5f);

@@ -5,14 +5,14 @@ using UnityEngine;
 
 public class collisionscript : MonoBehaviour
 {
-    private bool gamveoverchkis,Tscale;
+    private bool gameoverchk,Tscale;
     
     void OnTriggerEnter(Collider c) {
-        gamveoverchkis = GameObject.Find("gamecontroller").GetComponent<gamecntroler>().gameoverchk;
+        gameoverchk = GameObject.Find("gamecontroller").GetComponent<gamecntroler>().gameoverchk;
         // GameObject.Find returns null when no object has that name, and the GetComponent call
         // then throws.
         Tscale = GameObject.Find("triggringpoint").GetComponent<triggringcollision>().timescale;
-        if((c.gameObject.tag == "World" || c.gameObject.tag == "gameover") && gamveoverchkis && Tscale)
+        if((c.gameObject.tag == "World" || c.gameObject.tag == "gameover") && gameoverchk && Tscale)
         {
            Handheld.Vibrate ();
                StartCoroutine ("gameovedely", 0.5f);
