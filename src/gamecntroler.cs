@@ -59,15 +59,15 @@ public class gamecntroler : MonoBehaviour {
     bool levelstartchk;
     public GameObject pausedialog, gameoverdialog, levlecompletedialog, levleallgamecomplet, timeoverdialog;
     private int playerindex;
-    int noone=0;
+    int firstgameoverdone=0;
     public GameObject pausebtn, trigringobj;
-    int valueis, total_bullets;
+    int currentlevel, total_bullets;
     public int i;
     public int ActiveWeapon;
 
     /// <summary>
-    /// Order matters here. valueis must be read before ScaleChangetoZero, because that method
-    /// indexes levelsdata and destructible with valueis - 1.
+    /// Order matters here. currentlevel must be read before ScaleChangetoZero, because that method
+    /// indexes levelsdata and destructible with currentlevel - 1.
     /// </summary>
     void Start () {
         instance = this;
@@ -76,13 +76,13 @@ public class gamecntroler : MonoBehaviour {
 	    campostion = true;
 
         countads = 0;
-       noone = 0;
+       firstgameoverdone = 0;
 
         levelscompletlist = false;
 
-        // If the key is missing, GetInt returns 0, and valueis - 1 then gives index -1, which
+        // If the key is missing, GetInt returns 0, and currentlevel - 1 then gives index -1, which
         // throws on the array accesses below.
-        valueis = PlayerPrefs.GetInt("levelConditions");
+        currentlevel = PlayerPrefs.GetInt("levelConditions");
 
         timeoverchk = true;
         levelcompltchk = true;
@@ -94,7 +94,7 @@ public class gamecntroler : MonoBehaviour {
         // This hides the level's objects and pauses the timer. The next line then shows only the
         // current level's objects again.
         ScaleChangetoZero();
-		levelsdata[valueis-1].SetActive(true);
+		levelsdata[currentlevel-1].SetActive(true);
 
         // heliobjchk starts true, so this branch always runs on a fresh load. ScaleChangetoZero
         // runs a second time and the zero-second coroutine clears the flag on a later frame.
@@ -107,24 +107,24 @@ public class gamecntroler : MonoBehaviour {
         // Each branch sets the spawn pose and the starting weapon state for one level. Every
         // branch sets the same star thresholds of 60, 70 and 90. A level outside 1 to 30 keeps the
         // scene's default pose and timer values.
-        if (valueis == 1)
+        if (currentlevel == 1)
         {
             Main_player.transform.position = new Vector3(1031.8f, 38.76f, 965f);
             Main_player.transform.rotation = Quaternion.Euler(0, -67.3016f,0);
             Main_player.SetActive(true);
-            leveltext.text = "" + valueis;
+            leveltext.text = "" + currentlevel;
 			timemangerobj.GetComponent<timeManager>().firstStarTime = 60;
 			timemangerobj.GetComponent<timeManager>().SecondStarTime = 70;
 			timemangerobj.GetComponent<timeManager>().ThirdStarTime = 90;
 
       
         }
-        else if (valueis == 2)
+        else if (currentlevel == 2)
         {
             Main_player.transform.position = new Vector3(990.5f, 38.76f, 965f);
             Main_player.transform.rotation = Quaternion.Euler(0, 53, 0);
             Main_player.SetActive(true);
-            leveltext.text = "" + valueis;
+            leveltext.text = "" + currentlevel;
 
 			timemangerobj.GetComponent<timeManager>().firstStarTime = 60;
 			timemangerobj.GetComponent<timeManager>().SecondStarTime = 70;
@@ -132,17 +132,17 @@ public class gamecntroler : MonoBehaviour {
 
 
 		}
-        else if (valueis == 3)
+        else if (currentlevel == 3)
         {
             Main_player.transform.position = new Vector3(1061.4f, 38.76f, 973.3f);
             Main_player.transform.rotation = Quaternion.Euler(0, 280f, 0);
-            leveltext.text = "" + valueis;
+            leveltext.text = "" + currentlevel;
 
 			timemangerobj.GetComponent<timeManager>().firstStarTime = 60;
 			timemangerobj.GetComponent<timeManager>().SecondStarTime = 70;
 			timemangerobj.GetComponent<timeManager>().ThirdStarTime = 90;
 		}
-        else if (valueis == 4)
+        else if (currentlevel == 4)
         {
 
             Main_player.transform.position = new Vector3(1015.2f, 39.9f, 979.3f);
@@ -161,7 +161,7 @@ public class gamecntroler : MonoBehaviour {
             weapons[4].GetComponent<WeaponBehavior>().haveWeapon = false;
             weapons[5].GetComponent<WeaponBehavior>().haveWeapon = false;
             FpsPlayer.GetComponent<InputControl>().NextWeaponBtn();
-            leveltext.text = "" + valueis;
+            leveltext.text = "" + currentlevel;
 
 			timemangerobj.GetComponent<timeManager>().firstStarTime = 60;
 			timemangerobj.GetComponent<timeManager>().SecondStarTime = 70;
@@ -169,13 +169,13 @@ public class gamecntroler : MonoBehaviour {
 
 
 		}
-        else if (valueis == 5)
+        else if (currentlevel == 5)
         {
             Main_player.transform.position = new Vector3(1061.6f, 38.7f, 968f);
             Main_player.transform.rotation = Quaternion.Euler(0, 292.3f, 0);
             weapons[0].GetComponent<WeaponBehavior>().ammo = 30;
 
-            leveltext.text = "" + valueis;
+            leveltext.text = "" + currentlevel;
 
 			timemangerobj.GetComponent<timeManager>().firstStarTime = 60;
 			timemangerobj.GetComponent<timeManager>().SecondStarTime = 70;
@@ -183,7 +183,7 @@ public class gamecntroler : MonoBehaviour {
 
 
 		}
-        else if (valueis == 6)
+        else if (currentlevel == 6)
         {
             Main_player.transform.position = new Vector3(1018f, 38.7f, 966.1f);
             Main_player.transform.rotation = Quaternion.Euler(0, 292.3f, 0);
@@ -191,7 +191,7 @@ public class gamecntroler : MonoBehaviour {
 
             weapons[4].GetComponent<WeaponBehavior>().haveWeapon = true;
             weapons[0].GetComponent<WeaponBehavior>().ammo = 30;
-            leveltext.text = "" + valueis;
+            leveltext.text = "" + currentlevel;
 
 			timemangerobj.GetComponent<timeManager>().firstStarTime = 60;
 			timemangerobj.GetComponent<timeManager>().SecondStarTime = 70;
@@ -199,7 +199,7 @@ public class gamecntroler : MonoBehaviour {
 
 
 		}
-        else if (valueis == 7)
+        else if (currentlevel == 7)
         {
             Main_player.transform.position = new Vector3(1019.5f, 39.9f, 982.7f);
             Main_player.transform.rotation = Quaternion.Euler(0, 212.3f, 0);
@@ -207,20 +207,20 @@ public class gamecntroler : MonoBehaviour {
 
             weapons[4].GetComponent<WeaponBehavior>().haveWeapon = true;
             weapons[0].GetComponent<WeaponBehavior>().ammo = 30;
-            leveltext.text = "" + valueis;
+            leveltext.text = "" + currentlevel;
 
 			timemangerobj.GetComponent<timeManager>().firstStarTime = 60;
 			timemangerobj.GetComponent<timeManager>().SecondStarTime = 70;
 			timemangerobj.GetComponent<timeManager>().ThirdStarTime = 90;
 		}
-        else if (valueis == 8)
+        else if (currentlevel == 8)
         {
             Main_player.transform.position = new Vector3(1011.8f, 39.9f, 986.2f);
             Main_player.transform.rotation = Quaternion.Euler(0, 147.8f, 0);
             weapons[4].GetComponent<WeaponBehavior>().haveWeapon = true;
             weapons[0].GetComponent<WeaponBehavior>().ammo = 30;
             weapons[1].GetComponent<WeaponBehavior>().ammo = 10;
-            leveltext.text = "" + valueis;
+            leveltext.text = "" + currentlevel;
 
 			timemangerobj.GetComponent<timeManager>().firstStarTime = 60;
 			timemangerobj.GetComponent<timeManager>().SecondStarTime = 70;
@@ -228,7 +228,7 @@ public class gamecntroler : MonoBehaviour {
 
 
 		}
-        else if (valueis == 9)
+        else if (currentlevel == 9)
         {
             Main_player.transform.position = new Vector3(1015.1f, 39.9f, 988.2f);
             Main_player.transform.rotation = Quaternion.Euler(0, 147.8f, 0);
@@ -241,7 +241,7 @@ public class gamecntroler : MonoBehaviour {
             weapons[1].GetComponent<WeaponBehavior>().ammo = 10;
             weapons[4].GetComponent<WeaponBehavior>().ammo = 7;
             weapons[6].GetComponent<WeaponBehavior>().haveWeapon = true;
-            leveltext.text = "" + valueis;
+            leveltext.text = "" + currentlevel;
 
 			timemangerobj.GetComponent<timeManager>().firstStarTime = 60;
 			timemangerobj.GetComponent<timeManager>().SecondStarTime = 70;
@@ -249,7 +249,7 @@ public class gamecntroler : MonoBehaviour {
 
 
 		}
-        else if (valueis == 10)
+        else if (currentlevel == 10)
         {
             Main_player.transform.position = new Vector3(975f, 38.4f, 970.5f);
             Main_player.transform.rotation = Quaternion.Euler(0, 81.5f, 0);
@@ -263,7 +263,7 @@ public class gamecntroler : MonoBehaviour {
             weapons[1].GetComponent<WeaponBehavior>().ammo = 10;
             weapons[5].GetComponent<WeaponBehavior>().haveWeapon = true;
             weapons[6].GetComponent<WeaponBehavior>().haveWeapon = true;
-            leveltext.text = "" + valueis;
+            leveltext.text = "" + currentlevel;
 
 			timemangerobj.GetComponent<timeManager>().firstStarTime = 60;
 			timemangerobj.GetComponent<timeManager>().SecondStarTime = 70;
@@ -271,7 +271,7 @@ public class gamecntroler : MonoBehaviour {
 
 
 		}
-        else if (valueis == 11)
+        else if (currentlevel == 11)
         {
             // Levels 11 to 30 use the other map's coordinates and set ammo on the gun object
             // rather than on the weapons array. ammo and bulletsLeft together give the total
@@ -281,7 +281,7 @@ public class gamecntroler : MonoBehaviour {
 
             
            
-            leveltext.text = "" + valueis;
+            leveltext.text = "" + currentlevel;
 
 			timemangerobj.GetComponent<timeManager>().firstStarTime = 60;
 			timemangerobj.GetComponent<timeManager>().SecondStarTime = 70;
@@ -289,12 +289,12 @@ public class gamecntroler : MonoBehaviour {
 
 
 		}
-        else if (valueis == 12)
+        else if (currentlevel == 12)
         {
             Main_player.transform.position = new Vector3(-42.37f, 1.18f, -39.55f);
             gun.GetComponent<WeaponBehavior>().bulletsLeft = 3;
 
-            leveltext.text = "" + valueis;
+            leveltext.text = "" + currentlevel;
 
 			timemangerobj.GetComponent<timeManager>().firstStarTime = 60;
 			timemangerobj.GetComponent<timeManager>().SecondStarTime = 70;
@@ -302,13 +302,13 @@ public class gamecntroler : MonoBehaviour {
 
 
 		}
-        else if (valueis == 13)
+        else if (currentlevel == 13)
         {
             Main_player.transform.position = new Vector3(-42.37f, 1.18f, -39.55f);
             gun.GetComponent<WeaponBehavior>().ammo = 0;
             gun.GetComponent<WeaponBehavior>().bulletsLeft = 5;
 
-            leveltext.text = "" + valueis;
+            leveltext.text = "" + currentlevel;
 
 			timemangerobj.GetComponent<timeManager>().firstStarTime = 60;
 			timemangerobj.GetComponent<timeManager>().SecondStarTime = 70;
@@ -316,13 +316,13 @@ public class gamecntroler : MonoBehaviour {
 
 
 		}
-        else if (valueis == 14)
+        else if (currentlevel == 14)
         {
             Main_player.transform.position = new Vector3(-42.37f, 1.18f, -39.55f);
             gun.GetComponent<WeaponBehavior>().ammo = 0;
             gun.GetComponent<WeaponBehavior>().bulletsLeft = 7;
 
-            leveltext.text = "" + valueis;
+            leveltext.text = "" + currentlevel;
 
 			timemangerobj.GetComponent<timeManager>().firstStarTime = 60;
 			timemangerobj.GetComponent<timeManager>().SecondStarTime = 70;
@@ -330,7 +330,7 @@ public class gamecntroler : MonoBehaviour {
 
 
 		}
-        else if (valueis == 15)
+        else if (currentlevel == 15)
         {
             Main_player.transform.position = new Vector3(-42.37f, 1.18f, -39.55f);
             gun.GetComponent<WeaponBehavior>().ammo = 5;
@@ -338,7 +338,7 @@ public class gamecntroler : MonoBehaviour {
            
            
 
-            leveltext.text = "" + valueis;
+            leveltext.text = "" + currentlevel;
 
 			timemangerobj.GetComponent<timeManager>().firstStarTime = 60;
 			timemangerobj.GetComponent<timeManager>().SecondStarTime = 70;
@@ -347,12 +347,12 @@ public class gamecntroler : MonoBehaviour {
 
 
 		}
-        else if (valueis == 16)
+        else if (currentlevel == 16)
         {
             Main_player.transform.position = new Vector3(-42.37f, 1.18f, -39.55f);
             gun.GetComponent<WeaponBehavior>().ammo = 10;
             gun.GetComponent<WeaponBehavior>().bulletsLeft = 10;
-            leveltext.text = "" + valueis;
+            leveltext.text = "" + currentlevel;
 
 			timemangerobj.GetComponent<timeManager>().firstStarTime = 60;
 			timemangerobj.GetComponent<timeManager>().SecondStarTime = 70;
@@ -360,25 +360,25 @@ public class gamecntroler : MonoBehaviour {
 
 
 		}
-        else if (valueis == 17)
+        else if (currentlevel == 17)
         {
 
             Main_player.transform.position = new Vector3(-54.79f, 1.18f, 47.91f);
             gun.GetComponent<WeaponBehavior>().ammo = 0;
             gun.GetComponent<WeaponBehavior>().bulletsLeft = 1;
-            leveltext.text = "" + valueis;
+            leveltext.text = "" + currentlevel;
 
 			timemangerobj.GetComponent<timeManager>().firstStarTime = 60;
 			timemangerobj.GetComponent<timeManager>().SecondStarTime = 70;
 			timemangerobj.GetComponent<timeManager>().ThirdStarTime = 90;
 		}
-        else if (valueis == 18)
+        else if (currentlevel == 18)
         {
             Main_player.transform.position = new Vector3(-42.08f, 0.999f, 35.64f);
             Main_player.transform.rotation = Quaternion.Euler(0, 278.8409f, 0);
             gun.GetComponent<WeaponBehavior>().ammo = 0;
             gun.GetComponent<WeaponBehavior>().bulletsLeft = 4;
-            leveltext.text = "" + valueis;
+            leveltext.text = "" + currentlevel;
 
 			timemangerobj.GetComponent<timeManager>().firstStarTime = 60;
 			timemangerobj.GetComponent<timeManager>().SecondStarTime = 70;
@@ -386,14 +386,14 @@ public class gamecntroler : MonoBehaviour {
 
 
 		}
-        else if (valueis == 19)
+        else if (currentlevel == 19)
         {
             Main_player.transform.position = new Vector3(-62.33f, 0.999f, 24.58f);
             Main_player.transform.rotation = Quaternion.Euler(0, 278.8409f, 0);
             gun.GetComponent<WeaponBehavior>().ammo = 0;
             gun.GetComponent<WeaponBehavior>().bulletsLeft = 4;
             
-            leveltext.text = "" + valueis;
+            leveltext.text = "" + currentlevel;
 
 			timemangerobj.GetComponent<timeManager>().firstStarTime = 60;
 			timemangerobj.GetComponent<timeManager>().SecondStarTime = 70;
@@ -401,136 +401,136 @@ public class gamecntroler : MonoBehaviour {
 
 
 		}
-        else if (valueis == 20)
+        else if (currentlevel == 20)
         {
             Main_player.transform.position = new Vector3(-62.33f, 0.999f, 24.58f);
             Main_player.transform.rotation = Quaternion.Euler(0, 278.8409f, 0);
             gun.GetComponent<WeaponBehavior>().ammo = 0;
             gun.GetComponent<WeaponBehavior>().bulletsLeft = 10;
-            leveltext.text = "" + valueis;
+            leveltext.text = "" + currentlevel;
 
 			timemangerobj.GetComponent<timeManager>().firstStarTime = 60;
 			timemangerobj.GetComponent<timeManager>().SecondStarTime = 70;
 			timemangerobj.GetComponent<timeManager>().ThirdStarTime = 90;
 
 		}
-        else if (valueis == 21)
+        else if (currentlevel == 21)
         {
             Main_player.transform.position = new Vector3(-59.67f, 4.405f, -1.266f);
             Main_player.transform.rotation = Quaternion.Euler(0, 278.8409f, 0);
             gun.GetComponent<WeaponBehavior>().ammo = 0;
             gun.GetComponent<WeaponBehavior>().bulletsLeft = 5;
-            leveltext.text = "" + valueis;
+            leveltext.text = "" + currentlevel;
 
 			timemangerobj.GetComponent<timeManager>().firstStarTime = 60;
 			timemangerobj.GetComponent<timeManager>().SecondStarTime = 70;
 			timemangerobj.GetComponent<timeManager>().ThirdStarTime = 90;
 		}
-        else if (valueis == 22)
+        else if (currentlevel == 22)
         {
             Main_player.transform.position = new Vector3(-59.67f, 4.405f, -9.11f);
             Main_player.transform.rotation = Quaternion.Euler(0, 278.8409f, 0);
             gun.GetComponent<WeaponBehavior>().ammo = 5;
             gun.GetComponent<WeaponBehavior>().bulletsLeft = 10;
-            leveltext.text = "" + valueis;
+            leveltext.text = "" + currentlevel;
 
 			timemangerobj.GetComponent<timeManager>().firstStarTime = 60;
 			timemangerobj.GetComponent<timeManager>().SecondStarTime = 70;
 			timemangerobj.GetComponent<timeManager>().ThirdStarTime = 90;
 
 		}
-        else if (valueis == 23)
+        else if (currentlevel == 23)
         {
             Main_player.transform.position = new Vector3(-59.69f, 4.709f, -9.11f);
             Main_player.transform.rotation = Quaternion.Euler(0, 278.8409f, 0);
             gun.GetComponent<WeaponBehavior>().ammo = 5;
             gun.GetComponent<WeaponBehavior>().bulletsLeft = 10;
-            leveltext.text = "" + valueis;
+            leveltext.text = "" + currentlevel;
 
 			timemangerobj.GetComponent<timeManager>().firstStarTime = 60;
 			timemangerobj.GetComponent<timeManager>().SecondStarTime = 70;
 			timemangerobj.GetComponent<timeManager>().ThirdStarTime = 90;
 
 		}
-        else if (valueis == 24)
+        else if (currentlevel == 24)
         {
             Main_player.transform.position = new Vector3(-66.61f, 1.17f, -46.19f);
             Main_player.transform.rotation = Quaternion.Euler(0, 278.8409f, 0);
             gun.GetComponent<WeaponBehavior>().ammo = 10;
             gun.GetComponent<WeaponBehavior>().bulletsLeft = 10;
-            leveltext.text = "" + valueis;
+            leveltext.text = "" + currentlevel;
 
 			timemangerobj.GetComponent<timeManager>().firstStarTime = 60;
 			timemangerobj.GetComponent<timeManager>().SecondStarTime = 70;
 			timemangerobj.GetComponent<timeManager>().ThirdStarTime = 90;
 
 		}
-        else if (valueis == 25)
+        else if (currentlevel == 25)
         {
             Main_player.transform.position = new Vector3(-66.61f, 1.17f, -46.19f);
             Main_player.transform.rotation = Quaternion.Euler(0, 278.8409f, 0);
             gun.GetComponent<WeaponBehavior>().ammo = 20;
             gun.GetComponent<WeaponBehavior>().bulletsLeft = 10;
-            leveltext.text = "" + valueis;
+            leveltext.text = "" + currentlevel;
 
 			timemangerobj.GetComponent<timeManager>().firstStarTime = 60;
 			timemangerobj.GetComponent<timeManager>().SecondStarTime = 70;
 			timemangerobj.GetComponent<timeManager>().ThirdStarTime = 90;
         }
-        else if (valueis == 26)
+        else if (currentlevel == 26)
         {
             Main_player.transform.position = new Vector3(-51.8f, 1.32f, -30.22f);
             gun.GetComponent<WeaponBehavior>().ammo = 20;
             gun.GetComponent<WeaponBehavior>().bulletsLeft = 10;
-            leveltext.text = "" + valueis;
+            leveltext.text = "" + currentlevel;
 
 			timemangerobj.GetComponent<timeManager>().firstStarTime = 60;
 			timemangerobj.GetComponent<timeManager>().SecondStarTime = 70;
 			timemangerobj.GetComponent<timeManager>().ThirdStarTime = 90;
         }
-		else if (valueis == 27)
+		else if (currentlevel == 27)
         {
             Main_player.transform.position = new Vector3(-35.46f, 1.32f, -18.59f);
             Main_player.transform.rotation = Quaternion.Euler(0, 278.8409f, 0);
             gun.GetComponent<WeaponBehavior>().ammo = 5;
             gun.GetComponent<WeaponBehavior>().bulletsLeft = 10;
-            leveltext.text = "" + valueis;
+            leveltext.text = "" + currentlevel;
 
 			timemangerobj.GetComponent<timeManager>().firstStarTime = 60;
 			timemangerobj.GetComponent<timeManager>().SecondStarTime = 70;
 			timemangerobj.GetComponent<timeManager>().ThirdStarTime = 90;
         }
-		else if (valueis == 28)
+		else if (currentlevel == 28)
         {
             Main_player.transform.position = new Vector3(-35.46f, 1.32f, -18.59f);
             Main_player.transform.rotation = Quaternion.Euler(0, 278.8409f, 0);
             gun.GetComponent<WeaponBehavior>().ammo = 20;
             gun.GetComponent<WeaponBehavior>().bulletsLeft = 10;
-            leveltext.text = "" + valueis;
+            leveltext.text = "" + currentlevel;
 
 			timemangerobj.GetComponent<timeManager>().firstStarTime = 60;
 			timemangerobj.GetComponent<timeManager>().SecondStarTime = 70;
 			timemangerobj.GetComponent<timeManager>().ThirdStarTime = 90;
         }
-		else if (valueis == 29)
+		else if (currentlevel == 29)
         {
             Main_player.transform.position = new Vector3(-36.38f, 1.32f, -8.96f);
             Main_player.transform.rotation = Quaternion.Euler(0, 278.8409f, 0);
             gun.GetComponent<WeaponBehavior>().ammo = 0;
             gun.GetComponent<WeaponBehavior>().bulletsLeft = 6;
-            leveltext.text = "" + valueis;
+            leveltext.text = "" + currentlevel;
 
 			timemangerobj.GetComponent<timeManager>().firstStarTime = 60;
 			timemangerobj.GetComponent<timeManager>().SecondStarTime = 70;
 			timemangerobj.GetComponent<timeManager>().ThirdStarTime = 90;
         }
-		else if (valueis == 30)
+		else if (currentlevel == 30)
         {
             Main_player.transform.position = new Vector3(-36.38f, 1.32f, -8.96f);
             Main_player.transform.rotation = Quaternion.Euler(0, 278.8409f, 0);
             gun.GetComponent<WeaponBehavior>().ammo = 20;
             gun.GetComponent<WeaponBehavior>().bulletsLeft = 10;
-            leveltext.text = "" + valueis;
+            leveltext.text = "" + currentlevel;
 
 			timemangerobj.GetComponent<timeManager>().firstStarTime = 60;
 			timemangerobj.GetComponent<timeManager>().SecondStarTime = 70;
@@ -556,7 +556,7 @@ public class gamecntroler : MonoBehaviour {
       
         AudioListener.pause = false;
 
-        if (valueis == 1)
+        if (currentlevel == 1)
         {
             AudioListener.pause = false;
             trigringobj.transform.position = new Vector3(-117.23f, 0.75f, -74.95f);
@@ -604,7 +604,7 @@ public class gamecntroler : MonoBehaviour {
 
         // Refreshed every step. gameoverr compares it against zero ammo to decide the out-of-ammo
         // case.
-        childcount = destructible[valueis-1].transform.childCount;
+        childcount = destructible[currentlevel-1].transform.childCount;
 
         
         TextUpdate();
@@ -678,10 +678,10 @@ public class gamecntroler : MonoBehaviour {
 /// </summary>
 public void ScaleChangetoOne()
 {
-		levelsdata[valueis - 1].SetActive (true);
+		levelsdata[currentlevel - 1].SetActive (true);
 		// Only levels 22 and 23 toggle their enemy container together with the UI.
-		if (valueis == 22 || valueis == 23) {
-			destructible [valueis - 1].SetActive (true);
+		if (currentlevel == 22 || currentlevel == 23) {
+			destructible [currentlevel - 1].SetActive (true);
 		}
     buttons.SetActive(true);
        
@@ -697,20 +697,20 @@ public void ScaleChangetoOne()
      
     }
 /// <summary>
-/// Hides the level's objects and the UI and pauses the level timer. Both are indexed by valueis -
-/// 1, so valueis must already be set.
+/// Hides the level's objects and the UI and pauses the level timer. Both are indexed by
+/// currentlevel - 1, so currentlevel must already be set.
 /// </summary>
 public void ScaleChangetoZero()
 {
-        if (valueis==22||valueis==23)
+        if (currentlevel==22||currentlevel==23)
         {
-            destructible[valueis-1].SetActive(false);
+            destructible[currentlevel-1].SetActive(false);
         }
         buttons.SetActive(false);
         
             timemangerobj.GetComponent<timeManager>().pause = true;
         
-        levelsdata[valueis - 1].SetActive(false);
+        levelsdata[currentlevel - 1].SetActive(false);
         scalone = false;
     timerdialog.SetActive(false);
     AllBtn.SetActive(false);
@@ -844,7 +844,7 @@ public void TextUpdate()
 {
     // Enemies left is the live child count of this level's container, so destroyed children lower
     // the count.
-    Enemies = destructible[valueis - 1].transform.childCount;
+    Enemies = destructible[currentlevel - 1].transform.childCount;
     EnemyText.text = "" + Enemies;
 }
 public void startGame()
@@ -865,14 +865,14 @@ IEnumerator gameoverr(float duration)
 }
 
 /// <summary>
-/// noone makes the first-game-over branch run only once per scene load. countads is cleared every
-/// call, and FixedUpdate sets it to 1 again while health is at zero.
+/// firstgameoverdone makes the first-game-over branch run only once per scene load. countads is
+/// cleared every call, and FixedUpdate sets it to 1 again while health is at zero.
 /// </summary>
 public void gameovers()
 {
-    if (countads == 1 && noone==0)
+    if (countads == 1 && firstgameoverdone==0)
     {
-        noone = 1;
+        firstgameoverdone = 1;
         
     }
         countads = 0;
