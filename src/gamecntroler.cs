@@ -101,7 +101,7 @@ public class gamecntroler : MonoBehaviour {
         if (heliobjchk)
         {
             ScaleChangetoZero();
-            StartCoroutine("waitforthreescnd", (float)0);
+            StartCoroutine("waitforthreescnd", 0f);
         }
 
         // Each branch sets the spawn pose and the starting weapon state for one level. Every
@@ -692,7 +692,7 @@ public void ScaleChangetoOne()
    
     AudioListener.pause = false;
     timemangerobj.GetComponent<timeManager>().pause = false;
-    pausebtn.transform.localScale = new Vector3(1, 1, 1);
+    pausebtn.transform.localScale = Vector3.one;
     pausebtn.SetActive(true);
      
     }
@@ -718,7 +718,7 @@ public void ScaleChangetoZero()
         pausebtn.SetActive(false);
     // Setting scale to zero as well as deactivating keeps the button invisible even if something
     // else turns it back on.
-    pausebtn.transform.localScale = new Vector3(0, 0, 0);
+    pausebtn.transform.localScale = Vector3.zero;
     pausebtn.SetActive(false);
    
 }
@@ -763,7 +763,7 @@ public void btnpause()
         pausechk = false;
         // With zero wait, the dialog appears on a later frame. timeScale stays at 1, so gameplay
         // time is never frozen by a pause.
-        StartCoroutine("pausedelly", (float)0);
+        StartCoroutine("pausedelly", 0f);
 
 
     }
@@ -779,7 +779,7 @@ public void btnmainmenu()
         Time.timeScale = 1;
         AudioListener.pause = true;
     ScaleChangetoZero();
-    StartCoroutine("mainmenuadd", (float)0.05f);
+    StartCoroutine("mainmenuadd", 0.05f);
    
        
 }
@@ -787,8 +787,7 @@ IEnumerator mainmenuadd(float waitTime)
 {
     yield return new WaitForSeconds(waitTime);
     // Reads the level and writes the same value back, so the stored level is unchanged.
-    int current_level1 = PlayerPrefs.GetInt("levelConditions");
-    PlayerPrefs.SetInt("levelConditions", current_level1);
+    PlayerPrefs.SetInt("levelConditions", PlayerPrefs.GetInt("levelConditions"));
         Application.LoadLevel("Main_Menu");
 }
 
@@ -797,10 +796,9 @@ public void next_level()
     Time.timeScale = 1;
 
 
-    int a = PlayerPrefs.GetInt("levelConditions");
     // Advances the stored level by one and reloads scene index 2. Nothing here limits it, so it
     // can pass the last level that has data.
-    PlayerPrefs.SetInt("levelConditions", (a + 1));
+    PlayerPrefs.SetInt("levelConditions", PlayerPrefs.GetInt("levelConditions") + 1);
         levelscompletlist = true;
         Application.LoadLevel(2);
 }
@@ -809,8 +807,7 @@ public void skip_level()
     // Endfuntion only acts while this flag is true, so the flag must be set before the call.
     levelscompletlist = true;
     Endfuntion();
-    int a = PlayerPrefs.GetInt("levelConditions");
-    PlayerPrefs.SetInt("levelConditions", (a + 1));
+    PlayerPrefs.SetInt("levelConditions", PlayerPrefs.GetInt("levelConditions") + 1);
 
     Application.LoadLevel(2);
 }
@@ -819,8 +816,7 @@ public void replay_game()
         Time.timeScale = 1;
         AudioListener.pause = true;
   
-    int a = PlayerPrefs.GetInt("levelConditions");
-    PlayerPrefs.SetInt("levelConditions", a);
+    PlayerPrefs.SetInt("levelConditions", PlayerPrefs.GetInt("levelConditions"));
     Application.LoadLevel(2);
 }
 /// <summary>
@@ -832,10 +828,9 @@ public void Endfuntion()
 {
     if (PlayerPrefs.GetInt("Level")>=1 && PlayerPrefs.GetInt("Level") <= 31 && levelscompletlist == true)
     {
-        int a = PlayerPrefs.GetInt("Level");
         if (PlayerPrefs.GetInt("levelConditions") == PlayerPrefs.GetInt("Level"))
         {
-            PlayerPrefs.SetInt("Level", (a + 1));
+            PlayerPrefs.SetInt("Level", PlayerPrefs.GetInt("Level") + 1);
         }
         levelscompletlist = false;
     }
