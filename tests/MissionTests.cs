@@ -5,7 +5,7 @@ using Xunit;
 // The engine stand-in keeps one scene and static state, so tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>The mission jobs, each through the host's scene as the engine would run it.</summary>
+/// <summary>The mission scene, through the host as the engine would run it.</summary>
 public class MissionTests {
     static MissionHost Started(int level, int unlocked = 0) {
         MissionHost host = new MissionHost(level, unlocked == 0 ? level : unlocked);

@@ -4,7 +4,7 @@ using TileWorld;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The tile-world jobs on small maps, through the host's world object.</summary>
+/// <summary>The tile world on small maps, through the host's world object.</summary>
 public class TileWorldTests {
     // 12x12, '#' is a block (the host sets invert), the first row at the top: a block in the top
     // third, and one at the bottom left whose inside reaches the middle cluster beside open ground.
